@@ -109,11 +109,11 @@ namespace BaltieProject
       // 4 opakování úlohy
       for (int i = 0; i < 4; ++i) {
         // program na souběžnou druhou dráhu
-        XAnimationThread AnimationThread_3 = new XAnimationThread(_AnimationThread3);
+        XAnimationThread baltie0Thread = new XAnimationThread(Baltie0AnimationThread);
         // New threads are created on each of the four rounds.
-        XAnimationThread AnimationThread_4 = new XAnimationThread(_AnimationThread4);
-        AnimationThread_3.Start(); 
-        AnimationThread_4.Start(); 
+        XAnimationThread baltie1Thread = new XAnimationThread(Baltie1AnimationThread);
+        baltie0Thread.Start(); 
+        baltie1Thread.Start(); 
 
         // program žlutého baltíku
         baltie2.Go(7);
@@ -126,14 +126,14 @@ namespace BaltieProject
       ((XViewportInputPanel)Panel).WaitForKey();
    }
 
-    private void _AnimationThread3(IXThread thisThread)
+    private void Baltie0AnimationThread(IXThread thisThread)
     {
       baltie0.Go(5);
       baltie0.TurnLeft();
       baltie0.WaitForText(baltie2, "go");
     }
 
-    private void _AnimationThread4(IXThread thisThread)
+    private void Baltie1AnimationThread(IXThread thisThread)
     {
       baltie1.Go(6);
       baltie1.TurnLeft();
