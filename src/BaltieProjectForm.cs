@@ -59,8 +59,7 @@ namespace BaltieProject
         {}
         catch (Exception exception)
         {
-          XRtlExceptionDialog exceptionDialog = new XRtlExceptionDialog();
-          exceptionDialog.ShowDialog(exception);
+          new XRtlExceptionDialog().ShowDialog(exception);
         }
       else
         MainAnimationThread();
