@@ -84,7 +84,7 @@ namespace BaltieProject
       baltie0 = this.Baltie;
       baltie1 = new Baltie(Color.FromArgb(0xFF, 0x24, 0x00));
       BaltieSpace.Add(baltie1);
-      baltie2 = new Baltie(Color.FromArgb(0xFF, 0xFF, 0x00));
+      baltie2 = new Baltie(Color.Yellow);
       BaltieSpace.Add(baltie2);
     }
 
