@@ -27,6 +27,9 @@ public class BaltieProjectFormTests
   [Fact]
   public void ClosingTheWindowMidRunEndsTheFiguresQuietly()
   {
+    // Ends the last run; drops its quit.
+    XSpace.JoinAnimationThreads();
+    Application.DoEvents();
     BaltieProjectForm form = new BaltieProjectForm();
     Timer timer = new Timer { Interval = 3000, Enabled = true };
     timer.Tick += (sender, e) => form.Close();
